@@ -1,0 +1,9 @@
+public static class MathUtil
+{
+    public static void Swap<T>(ref T a, ref T b)
+    {
+        var temp = a;
+        a = b;
+        b = temp;
+    }
+}
