@@ -23,12 +23,13 @@ public class Player
         Screen.height = 1280;
         Time.timeScale = 1;
         SceneManager.LoadScene(scene);
-        Run(0.1f);
+        Engine.RunFrame(Step);
     }
 
     public static void Main(string[] args)
     {
         var player = new Player(args.Length > 0 ? args[0] : "Boot");
+        player.Run(0.1f);
         Console.WriteLine(player.Show());
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
@@ -66,6 +67,7 @@ public class Player
                 return Press(arg);
             case "back":
                 Input.PressKey(KeyCode.Escape);
+                Engine.RunFrame(Step);
                 Engine.RunFrame(Step);
                 return null;
             default:

@@ -12,6 +12,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static bool building;
+        internal static int frame;
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         private static string pendingScene;
 
@@ -35,6 +36,7 @@ namespace UnityEngine
         /// </summary>
         public static void RunFrame(float step)
         {
+            frame++;
             if (pendingScene != null)
                 LoadPendingScene();
             Time.deltaTime = step * Time.timeScale;

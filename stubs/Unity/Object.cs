@@ -298,6 +298,7 @@ namespace UnityEngine
     public sealed class Coroutine
     {
         private readonly IEnumerator routine;
+        private readonly int startFrame = Engine.frame;
         private float waitLeft;
 
         internal Coroutine(IEnumerator routine)
@@ -314,8 +315,13 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>
+        /// A routine resumes from the frame after the one it started in.
+        /// </summary>
         internal bool Step(float deltaTime)
         {
+            if (startFrame == Engine.frame)
+                return true;
             waitLeft -= deltaTime;
             return waitLeft > 0 || MoveNext();
         }

@@ -1,0 +1,37 @@
+using Xunit;
+
+public class RuleTests : GameTest
+{
+    [Fact]
+    public void MergesTakeTheTileAboveKeepTheUpperCellAndChain()
+    {
+        var player = new Player("Battle");
+        Shoot(player, 2, 1);
+        Shoot(player, 4, 1);
+        Shoot(player, 4, 2);
+        Shoot(player, 4, 2);
+        player.Run(1);
+        Assert.Equal(new[] { null, "2", "16", null, null }, player.Board()[0]);
+        Assert.Null(Cell(player, 1, 2));
+
+        Shoot(player, 32, 4);
+        Shoot(player, 16, 4);
+        Shoot(player, 16, 4);
+        player.Run(1);
+        Assert.Equal(new[] { null, "2", "16", null, "64" }, player.Board()[0]);
+        Assert.Contains("score: 112", player.Show());
+    }
+
+    [Fact]
+    public void ContinueClearsFourRowsUpFromTheLowestOnATallBoard()
+    {
+        var player = new Player("Battle");
+        foreach (var number in new[] { 2, 4, 2, 4, 2 })
+            Shoot(player, number, 0);
+        Assert.True(RunUntil(player, "on show: continue dialog", 30));
+        player.Run(2);
+        player.Press("watch");
+        Assert.Equal(new[] { "2", null, null, null, null }, player.Board()[0]);
+        Assert.Single(player.Board());
+    }
+}
