@@ -62,6 +62,15 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
+    /// Ends the round as the continue dialog's close does, and lets the game-over dialog show.
+    /// </summary>
+    protected static void EndRound(Player player)
+    {
+        BattleCtrl.Instance.GameOver();
+        player.Run(1);
+    }
+
+    /// <summary>
     /// Runs until the screen shows the text, for at most the given seconds.
     /// </summary>
     protected static bool RunUntil(Player player, string shown, float seconds)

@@ -156,24 +156,20 @@ public class JobTests : GameTest
     {
         Setting.SetPlayCount(2);
         var player = new Player("Battle");
-        BattleCtrl.Instance.GameOver();
-        player.Run(1);
+        EndRound(player);
         Assert.DoesNotContain("interstitial shown", Log);
         player.Execute("back");
         Assert.Equal(4, Setting.GetPlayCount());
-        BattleCtrl.Instance.GameOver();
-        player.Run(1);
+        EndRound(player);
         Assert.Equal(1, Count(Log, "interstitial shown"));
         player.Execute("back");
         Purchaser.Instance.SetBoughtRemoveAdsForTest(true);
-        BattleCtrl.Instance.GameOver();
-        player.Run(1);
+        EndRound(player);
         Assert.Equal(1, Count(Log, "interstitial shown"));
 
         Setting.SetPlayCount(9);
         player.Execute("back");
-        BattleCtrl.Instance.GameOver();
-        player.Run(1);
+        EndRound(player);
         Assert.Contains("rate dialog", player.Show());
         Assert.Equal(1, Count(Log, "interstitial shown"));
         player.Execute("back");
@@ -212,15 +208,13 @@ public class JobTests : GameTest
     {
         Setting.SetPlayCount(9);
         var player = new Player("Battle");
-        BattleCtrl.Instance.GameOver();
-        player.Run(1);
+        EndRound(player);
         player.Press("rate");
         Assert.Contains("[Application] open market://details?id=", Log);
         Assert.DoesNotContain("rate dialog", player.Show());
         Setting.SetPlayCount(19);
         player.Execute("back");
-        BattleCtrl.Instance.GameOver();
-        player.Run(1);
+        EndRound(player);
         Assert.DoesNotContain("rate dialog", player.Show());
 
         EmptyPrefs();
@@ -228,8 +222,7 @@ public class JobTests : GameTest
         {
             Setting.SetPlayCount(showing * 10 - 1);
             player = new Player("Battle");
-            BattleCtrl.Instance.GameOver();
-            player.Run(1);
+            EndRound(player);
             var screen = player.Show();
             Assert.Equal(showing < 4, screen.Contains("rate dialog"));
             Assert.Equal(showing == 3, screen.Contains("never"));

@@ -207,7 +207,7 @@ namespace DG.Tweening
         /// <summary>
         /// A tween made during this update first plays at the next.
         /// </summary>
-        public static void ManualUpdate(float deltaTime, float unscaledDeltaTime)
+        public static void ManualUpdate(float deltaTime)
         {
             foreach (var tween in playing.ToArray())
             {
@@ -216,11 +216,9 @@ namespace DG.Tweening
             }
         }
 
-        public static int KillAll()
+        public static void KillAll()
         {
-            var count = playing.Count;
             playing.Clear();
-            return count;
         }
     }
 

@@ -55,7 +55,7 @@ namespace UnityEngine
             }
             foreach (var behaviour in Behaviours().OfType<MonoBehaviour>())
                 behaviour.StepCoroutines(Time.deltaTime);
-            DG.Tweening.DOTween.ManualUpdate(Time.deltaTime, step);
+            DG.Tweening.DOTween.ManualUpdate(Time.deltaTime);
             Input.EndFrame();
         }
 
