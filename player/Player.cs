@@ -122,7 +122,8 @@ public class Player
             var next = UnityEngine.Object.FindObjectsOfType<BlockCtrl>().FirstOrDefault(b => b.transform.parent == null);
             screen.AppendLine("next: " + (next ? Digits(next.transform) : "-"));
             var points = UnityEngine.Object.FindObjectsOfType<NumberCtrl>().Where(n => !n.GetComponent<BlockCtrl>()).Select(n => Digits(n.transform));
-            screen.AppendLine("points: " + string.Join(" ", points));
+            if (points.Any())
+                screen.AppendLine("points: " + string.Join(" ", points));
         }
         screen.AppendLine("on show: " + string.Join(", ", Scenes.Shown.Where(o => o.activeInHierarchy && (!o.GetComponent<Image>() || o.GetComponent<Image>().enabled)).Select(o => o.name)));
         screen.Append("buttons: " + string.Join(", ", Scenes.Buttons.Where(b => b.Key.activeInHierarchy).Select(b => b.Key.name).Distinct()));

@@ -53,7 +53,6 @@ public static class Scenes
     {
         Reset();
         var camera = new GameObject("Main Camera").AddComponent<Camera>();
-        camera.orthographic = true;
         camera.orthographicSize = CameraSize;
         new GameObject("EventSystem").AddComponent<EventSystem>();
         new GameObject("EventCtrl").AddComponent<EventCtrl>();

@@ -171,9 +171,11 @@ namespace UnityEngine
         public static float dpi { get; set; }
     }
 
+    /// <summary>
+    /// Orthographic only.
+    /// </summary>
     public class Camera : Behaviour
     {
-        public bool orthographic;
         public float orthographicSize = 5f;
 
         /// <summary>
@@ -185,7 +187,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Orthographic only: the screen's height spans twice orthographicSize around the camera.
+        /// The screen's height spans twice orthographicSize around the camera.
         /// </summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
