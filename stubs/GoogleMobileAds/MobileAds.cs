@@ -80,12 +80,35 @@ namespace GoogleMobileAds.Api
     }
 
     /// <summary>
-    /// Shown once per load: it closes as soon as it shows.
+    /// An ad is shown once per load.
     /// </summary>
-    public class InterstitialAd
+    public abstract class ShownOnceAd
     {
-        private bool loaded;
+        protected bool loaded;
 
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        /// <summary>
+        /// False when nothing is loaded; else prints the ad and uses up the load.
+        /// </summary>
+        protected bool Show(string what)
+        {
+            if (!loaded)
+                return false;
+            loaded = false;
+            AdLog.Print(what + " shown");
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// It closes as soon as it shows.
+    /// </summary>
+    public class InterstitialAd : ShownOnceAd
+    {
         public event EventHandler<EventArgs> OnAdClosed;
 
         public InterstitialAd(string adUnitId)
@@ -97,18 +120,9 @@ namespace GoogleMobileAds.Api
             loaded = true;
         }
 
-        public bool IsLoaded()
-        {
-            return loaded;
-        }
-
         public void Show()
         {
-            if (!loaded)
-                return;
-            loaded = false;
-            AdLog.Print("interstitial shown");
-            if (OnAdClosed != null)
+            if (Show("interstitial") && OnAdClosed != null)
                 OnAdClosed(this, EventArgs.Empty);
         }
 
@@ -126,10 +140,8 @@ namespace GoogleMobileAds.Api
     /// One video for the whole game; it is watched to the end, rewarded, closed, and no longer
     /// loaded until loaded again.
     /// </summary>
-    public class RewardBasedVideoAd
+    public class RewardBasedVideoAd : ShownOnceAd
     {
-        private bool loaded;
-
         public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
 
         public event EventHandler<Reward> OnAdRewarded;
@@ -141,17 +153,10 @@ namespace GoogleMobileAds.Api
             loaded = true;
         }
 
-        public bool IsLoaded()
-        {
-            return loaded;
-        }
-
         public void Show()
         {
-            if (!loaded)
+            if (!Show("rewarded video"))
                 return;
-            loaded = false;
-            AdLog.Print("rewarded video shown");
             if (OnAdRewarded != null)
                 OnAdRewarded(this, new Reward());
             if (OnAdClosed != null)
