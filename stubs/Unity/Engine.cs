@@ -40,7 +40,10 @@ namespace UnityEngine
             if (pendingScene != null)
                 LoadPendingScene();
             Time.deltaTime = step * Time.timeScale;
-            foreach (var behaviour in Behaviours())
+            // One list serves all three passes: a behaviour made during this frame starts, updates
+            // and resumes its coroutines from the next.
+            var behaviours = Behaviours();
+            foreach (var behaviour in behaviours)
             {
                 if (behaviour.onEnabled && !behaviour.started)
                 {
@@ -48,12 +51,12 @@ namespace UnityEngine
                     behaviour.Call("Start");
                 }
             }
-            foreach (var behaviour in Behaviours())
+            foreach (var behaviour in behaviours)
             {
                 if (behaviour.onEnabled && behaviour.started)
                     behaviour.Call("Update");
             }
-            foreach (var behaviour in Behaviours().OfType<MonoBehaviour>())
+            foreach (var behaviour in behaviours.OfType<MonoBehaviour>())
                 behaviour.StepCoroutines(Time.deltaTime);
             DG.Tweening.DOTween.ManualUpdate(Time.deltaTime);
             Input.EndFrame();
