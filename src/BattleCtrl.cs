@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -529,7 +530,9 @@ public class BattleCtrl : MonoBehaviour
                 var jj = j;
                 if (board[jj, curCol] != null) {
                     blocksNeedCheckMerge.Enqueue(board[jj, curCol]);
-                    seq.Join(board[jj, curCol].transform.DOLocalMoveY(board[jj, curCol].transform.localPosition.y + BlockWidth, BlockShiftDuration));
+                    // A block under two emptied cells of its column rises two rows.
+                    var emptiedAbove = blockCoors.Count(c => c.col == curCol && c.row < jj);
+                    seq.Join(board[jj, curCol].transform.DOLocalMoveY(board[jj, curCol].transform.localPosition.y + BlockWidth * emptiedAbove, BlockShiftDuration));
                 }
             }
         }

@@ -20,6 +20,21 @@ public class RuleTests : GameTest
         player.Run(1);
         Assert.Equal(new[] { null, "2", "16", null, "64" }, player.Board()[0]);
         Assert.Contains("score: 112", player.Show());
+
+        // The last 32 empties (2,1), C = 4 takes the 4 beside it, drops into the 8 above, and that
+        // 16 takes both the 16 below and above: the 2 under them rises two rows.
+        player.Press("pause");
+        player.Press("restart");
+        foreach (var number in new[] { 16, 8, 32, 4, 16, 2 })
+            Shoot(player, number, 1);
+        foreach (var number in new[] { 128, 256, 4 })
+            Shoot(player, number, 2);
+        foreach (var number in new[] { 2, 4, 32 })
+            Shoot(player, number, 0);
+        player.Run(2);
+        Assert.Equal(new[] { "2", "64", "128", null, null }, player.Board()[0]);
+        Assert.Equal(new[] { "4", "2", "256", null, null }, player.Board()[1]);
+        Assert.Equal(new[] { "64", null, null, null, null }, player.Board()[2]);
     }
 
     [Fact]
