@@ -47,6 +47,14 @@ public class AdCtrl : MonoBehaviour
         EventCtrl.Instance.RemoveListener("PurchaseFinish", OnPurchaseFinish);
     }
 
+    private void OnDestroy()
+    {
+        // The rewarded video is shared by every load of the scene, so its handlers leave with this
+        // instance.
+        RewardBasedVideoAd.Instance.OnAdRewarded -= this.HandleVideoRewarded;
+        RewardBasedVideoAd.Instance.OnAdClosed -= HandleRewardVideoClosed;
+    }
+
     private void OnPurchaseFinish(object sender, object data)
     {
         // The PurchaseFinish payload must be a Purchaser.PurchaseFinishEventData, otherwise the

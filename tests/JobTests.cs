@@ -119,7 +119,10 @@ public class JobTests : GameTest
 
         player.Press("pause");
         player.Press("restart");
+        var rewarded = 0;
+        EventCtrl.Instance.AddListener("VideoAdsRewarded", (sender, data) => rewarded++);
         AdCtrl.Instance.ShowRewardVideo();
+        Assert.Equal(1, rewarded);
         player.Shoot(2);
         Assert.True(RunUntil(player, "on show: continue dialog", 60));
         player.Run(2);

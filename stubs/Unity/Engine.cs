@@ -68,15 +68,20 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The old scene's objects are disabled and dropped, with their tweens; the new one is
-        /// built, then its active objects wake in the order they were created.
+        /// The old scene's objects are disabled, destroyed (OnDestroy where they woke) and dropped,
+        /// with their tweens; the new one is built, then its active objects wake in the order they
+        /// were created.
         /// </summary>
         private static void LoadPendingScene()
         {
             var name = pendingScene;
             pendingScene = null;
             foreach (var behaviour in Behaviours())
+            {
                 behaviour.Sleep();
+                if (behaviour.awoken)
+                    behaviour.Call("OnDestroy");
+            }
             foreach (var obj in objects)
             {
                 obj.destroyed = true;
