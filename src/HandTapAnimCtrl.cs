@@ -18,6 +18,7 @@ public class HandTapAnimCtrl : MonoBehaviour
         var stepAnimDuration = 0.5f;
         sequence = DOTween.Sequence();
         sequence.SetAutoKill(false);
+        sequence.SetLoops(-1);
         sequence.AppendCallback(() => {
             handTap.DOFade(1, 0);
             hand.DOFade(0, 0);
