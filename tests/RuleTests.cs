@@ -21,8 +21,8 @@ public class RuleTests : GameTest
         Assert.Equal(new[] { null, "2", "16", null, "64" }, player.Board()[0]);
         Assert.Contains("score: 112", player.Show());
 
-        // The last 32 empties (2,1), C = 4 takes the 4 beside it, drops into the 8 above, and that
-        // 16 takes both the 16 below and above: the 2 under them rises two rows.
+        // The last 32 takes the 32 at (2,1); the 4 rising there takes the 4 at (2,2), drops into
+        // the 8 above, and that 16 takes both the 16 below and above: the 2 under them rises two rows.
         player.Press("pause");
         player.Press("restart");
         foreach (var number in new[] { 16, 8, 32, 4, 16, 2 })
