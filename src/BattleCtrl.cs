@@ -399,15 +399,15 @@ public class BattleCtrl : MonoBehaviour
         var curNum = board[curRow, curCol].curNumber;
 
         List<BlockCoor> sameBlockCoors = new List<BlockCoor>();
-        var chooseLeftCheck = false;
+        var hasSideMatch = false;
 
         if (curCol > 0 && board[curRow, curCol - 1] != null && board[curRow, curCol - 1].curNumber == curNum) {
-            chooseLeftCheck = true;
+            hasSideMatch = true;
             sameBlockCoors.Add(new BlockCoor(curRow, curCol - 1));
         }
 
         if (curCol < ColNum - 1 && board[curRow, curCol + 1] != null && board[curRow, curCol + 1].curNumber == curNum) {
-            chooseLeftCheck = true;
+            hasSideMatch = true;
             sameBlockCoors.Add(new BlockCoor(curRow, curCol + 1));
         }
 
@@ -418,7 +418,7 @@ public class BattleCtrl : MonoBehaviour
         // With a sideways match the block above also merges into the current one; otherwise the
         // current block merges upward into it, keeping the result in the upper cell.
         if (curRow > 0 && board[curRow - 1, curCol] != null && board[curRow - 1, curCol].curNumber == curNum) {
-            if (chooseLeftCheck) {
+            if (hasSideMatch) {
                 sameBlockCoors.Add(new BlockCoor(curRow - 1, curCol));
             } else {
                 sameBlockCoors.Add(new BlockCoor(curRow, curCol));
@@ -426,8 +426,8 @@ public class BattleCtrl : MonoBehaviour
             }
         }
 
-        var hasCheck = sameBlockCoors.Count > 0;
-        if (hasCheck) {
+        var hasMatch = sameBlockCoors.Count > 0;
+        if (hasMatch) {
             PlayMergeAnim(block, sameBlockCoors);
         } else {
             MergeBoard();
