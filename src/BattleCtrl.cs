@@ -527,12 +527,11 @@ public class BattleCtrl : MonoBehaviour
             var curRow = blockCoors[i].row;
             var curCol = blockCoors[i].col;
             for (int j = curRow + 1; j < MaxRowNum; j++) {
-                var jj = j;
-                if (board[jj, curCol] != null) {
-                    blocksNeedCheckMerge.Enqueue(board[jj, curCol]);
+                if (board[j, curCol] != null) {
+                    blocksNeedCheckMerge.Enqueue(board[j, curCol]);
                     // A block under two emptied cells of its column rises two rows.
-                    var emptiedAbove = blockCoors.Count(c => c.col == curCol && c.row < jj);
-                    seq.Join(board[jj, curCol].transform.DOLocalMoveY(board[jj, curCol].transform.localPosition.y + BlockWidth * emptiedAbove, BlockShiftDuration));
+                    var emptiedAbove = blockCoors.Count(c => c.col == curCol && c.row < j);
+                    seq.Join(board[j, curCol].transform.DOLocalMoveY(board[j, curCol].transform.localPosition.y + BlockWidth * emptiedAbove, BlockShiftDuration));
                 }
             }
         }
@@ -542,9 +541,8 @@ public class BattleCtrl : MonoBehaviour
                 var curRow = blockCoors[i].row;
                 var curCol = blockCoors[i].col;
                 for (int j = curRow + 1; j < MaxRowNum; j++) {
-                    var jj = j;
-                    board[jj - 1, curCol] = board[jj, curCol];
-                    board[jj, curCol] = null;
+                    board[j - 1, curCol] = board[j, curCol];
+                    board[j, curCol] = null;
                 }
             }
 
