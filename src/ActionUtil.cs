@@ -152,9 +152,7 @@ public static class ActionUtil
         Graphic comp = obj.GetComponent<Graphic>();
         var color = comp.color;
         var fromAlpha = color.a;
-        {
-            comp.color = new Color(color.r, color.g, color.b, fromAlpha);
-        }
+        comp.color = new Color(color.r, color.g, color.b, fromAlpha);
 
         var t = 0.0f;
         // The loop is inclusive, so with duration 0 it still runs once and Lerp receives a
@@ -241,7 +239,7 @@ public static class ActionUtil
         // becomes 30 px. Screen.dpi of 0 (unknown) keeps the old value.
         int dragThreshold = UnityEngine.EventSystems.EventSystem.current.pixelDragThreshold;
         UnityEngine.EventSystems.EventSystem.current.pixelDragThreshold = UnityEngine.Mathf.Max(dragThreshold,
-            (int) ((float) dragThreshold*Screen.dpi/160f));
+            (int) (dragThreshold*Screen.dpi/160f));
     }
 
     private static IEnumerator CoroutineMoveGameObject(GameObject obj, Vector3 toPos, float duration, float delay)
@@ -315,24 +313,24 @@ public static class ActionUtil
             postAction();
     }
 
-    public static void ScaleGameObject(MonoBehaviour ctrl, GameObject obj, List<Vector3> ss, List<float> dd)
+    public static void ScaleGameObject(MonoBehaviour ctrl, GameObject obj, List<Vector3> scales, List<float> durations)
     {
-        ctrl.StartCoroutine(CoroutineScaleGameObject(obj, ss, dd));
+        ctrl.StartCoroutine(CoroutineScaleGameObject(obj, scales, durations));
     }
 
     /// <summary>
-    /// Steps run in sequence, each from wherever the previous step ended; dd must hold at least as
-    /// many entries as ss.
+    /// Steps run in sequence, each from wherever the previous step ended; durations must hold at
+    /// least as many entries as scales.
     /// </summary>
-    private static IEnumerator CoroutineScaleGameObject(GameObject obj, List<Vector3> ss, List<float> dd)
+    private static IEnumerator CoroutineScaleGameObject(GameObject obj, List<Vector3> scales, List<float> durations)
     {
-        for (int i = 0; i < ss.Count; ++i)
+        for (int i = 0; i < scales.Count; ++i)
         {
-            var duration = dd[i];
+            var duration = durations[i];
             var t = 0.0f;
 
             var fromScale = obj.transform.localScale;
-            var toScale = ss[i];
+            var toScale = scales[i];
             while (t < duration)
             {
                 t += Time.deltaTime;
