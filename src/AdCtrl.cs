@@ -213,7 +213,7 @@ public class AdCtrl : MonoBehaviour
     {
         // Create empty ad request
         this.rewardBasedVideo.LoadAd(CreateAdRequest(), Id_Reward);
-        UnityEngine.Debug.Log((object)"load Admob Reward");
+        Debug.Log("load Admob Reward");
     }
 
     public bool IsRewardedVideoAvaiable()
